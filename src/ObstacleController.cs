@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ObstacleController : MonoBehaviour {
+	
+	void Start () {
+		
+	}
+	
+	void Update () {
+        
+	}
+}
