@@ -1,0 +1,6 @@
+public enum PickupType
+{
+	Money,
+	Landmine,
+	Ice
+}
