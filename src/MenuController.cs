@@ -28,7 +28,7 @@ public class MenuController : MonoBehaviour {
         // create music if it doesn't exist
         GameObject music = GameObject.FindGameObjectWithTag("Music");
         if (!music) {
-            Instantiate(_MusicPrefab);
+            DontDestroyOnLoad(Instantiate(_MusicPrefab));
             _MusicPrefab.GetComponent<AudioSource>().volume = 0.05f;
         }
         else {

@@ -83,9 +83,9 @@ public class PoliceChaseController : MonoBehaviour {
         
         
         if (_IsCollided) {
-            // Ratio of this car's z to the player's; e.g. car at z=130 and player at z=100 gives
+            // Ratio of the player's z to this car's; e.g. player at z=130 and car at z=100 gives
             // 1.3, which ends the car's life on the next frame.
-            float distanceFactor = _Transform.position.z / VehicleController.Instance._Transform.position.z;
+            float distanceFactor = VehicleController.Instance._Transform.position.z / _Transform.position.z;
             
             if (distanceFactor > 1.2f) {
                 _LifeTimer = 0f;

@@ -278,7 +278,7 @@ public class RoadController : MonoBehaviour
 		if(_IncreaseDifficultyTimer <= 0)
 		{
 			// Difficulty rises every 30 seconds by 0.1 up to about 1; a higher _AddAiRandom means
-			// fewer lanes get a car, since a lane is skipped when the roll is at or below it.
+			// more lanes get a car, since a lane gets one when the roll is at or below it.
 			if(_AddAiRandom < 1f)
 			{
 				_AddAiRandom += 0.1f;
@@ -300,7 +300,7 @@ public class RoadController : MonoBehaviour
 				}
 
 				// A lane position of 1000 marks a lane that never gets traffic or police.
-				if(_LanePositions[i] == 1000f || Random.value <= _AddAiRandom)
+				if(_LanePositions[i] == 1000f || Random.value > _AddAiRandom)
 				{
 					continue;
 				}
@@ -312,8 +312,6 @@ public class RoadController : MonoBehaviour
 				// origin would be treated as a failure.
 				if(spawnPoint != Vector3.zero)
 				{
-					// The second spawn below does not recheck the pool, so with _AddAiAmount above
-					// 1 an empty pool would make this pick throw.
 					AIController ai = _InActiveAIs[Random.Range(0, _InActiveAIs.Count)];
 					_InActiveAIs.Remove(ai);
 
@@ -336,7 +334,7 @@ public class RoadController : MonoBehaviour
 				}
 
 				// MAYBE SPAWN AI 2
-				if(_AddAiAmount > 1)
+				if(_AddAiAmount > 1 && _InActiveAIs.Count > 0)
 				{
 					spawnPoint = GetOpenSpot(new Vector3(_LanePositions[i], 0, check * _RoadSegmentLength + Random.Range(-_RoadSegmentLengthHalf, _RoadSegmentLengthHalf)));
 					if(spawnPoint != Vector3.zero)
@@ -366,9 +364,9 @@ public class RoadController : MonoBehaviour
 		// CALCULATE UI STUFF
 		if(_IsKMPH)
 		{
-			// Rigidbody velocity is in metres per second; 2 roughly scales it to km/h for display,
-			// and 2.237 converts to mph exactly enough (30 m/s gives 67 M/H).
-			_SpeedValue = _PlayerRigidbody.velocity.z * 2;
+			// Rigidbody velocity is in metres per second; 3.6 converts it to km/h, and 2.237 to mph
+			// (30 m/s gives 108 KM/H or 67 M/H).
+			_SpeedValue = _PlayerRigidbody.velocity.z * 3.6f;
 			_SpeedLabel.text = Mathf.RoundToInt(_SpeedValue) + " KM/H";
 		}
 		else

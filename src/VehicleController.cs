@@ -208,11 +208,11 @@ public class VehicleController : MonoBehaviour {
             if (RoadController.Instance._TiltControls)
             {
                 float OffSet = Input.acceleration.x - RoadController.Instance._AccelerationOffsetX;
-                // Dead zone of ±0.1 around the calibrated offset. Outside it, the raw tilt value
-                // is used and clamped to ±0.01.
+                // Dead zone of ±0.1 around the calibrated offset. Outside it, the tilt from that
+                // offset is used and clamped to ±0.01.
                 if (OffSet < -0.1F || OffSet > 0.1F)
                 {
-                    _SteerInput = Input.acceleration.x;
+                    _SteerInput = OffSet;
                     _SteerInput = Mathf.Clamp(_SteerInput, -0.01f, 0.01f);
 
                     // Steering also adds a small 0.05 throttle.
