@@ -83,7 +83,7 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
-			foreach (MonoBehaviour b in Running<MonoBehaviour>(false))
+			foreach (MonoBehaviour b in Running(false))
 			{
 				b.started = true;
 				Send(b, "Start");
@@ -127,17 +127,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Enabled behaviours on active objects, started or not yet, checked again as each is reached.</summary>
-		static IEnumerable<T> Running<T>(bool started) where T : MonoBehaviour
+		static IEnumerable<MonoBehaviour> Running(bool started)
 		{
-			List<T> found = new List<T>();
-			foreach (GameObject go in objects.ToArray())
-			{
-				if (go.activeInHierarchy)
-				{
-					found.AddRange(go.Components<T>());
-				}
-			}
-			foreach (T b in found)
+			foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
 			{
 				if (!b.destroyed && b.enabled && b.started == started && b.gameObject.activeInHierarchy)
 				{
@@ -146,7 +138,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void Call(string message) { Running<MonoBehaviour>(true).ForEach(b => Send(b, message)); }
+		static void Call(string message) { Running(true).ForEach(b => Send(b, message)); }
 
 		internal static MethodInfo Method(Type type, string name)
 		{

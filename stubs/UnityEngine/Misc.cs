@@ -66,7 +66,7 @@ namespace UnityEngine
 		Material own;
 		bool wasVisible;
 
-		public Material material { get => own ?? (own = new Material()); set => own = value; }
+		public Material material => own ?? (own = new Material());
 
 		/// <summary>While enabled and active, and neither behind the main camera nor more than 200 units ahead of it.</summary>
 		public bool isVisible

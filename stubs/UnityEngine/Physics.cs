@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Acceleration }
 	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+	public enum RigidbodyInterpolation { None, Interpolate }
 	public enum RigidbodyConstraints { None }
 
 	public class Rigidbody : Component
@@ -19,12 +19,12 @@ namespace UnityEngine
 		public CollisionDetectionMode collisionDetectionMode;
 		public RigidbodyInterpolation interpolation;
 
+		/// <summary>With a mass of 1, a force and an acceleration change the velocity alike over the step.</summary>
 		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
 		{
 			if (!isKinematic)
 			{
-				Vector3 force = new Vector3(x, y, z);
-				velocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
+				velocity += new Vector3(x, y, z) * Time.fixedDeltaTime;
 			}
 		}
 
@@ -101,38 +101,13 @@ namespace UnityEngine
 			touching.Clear();
 		}
 
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		public static void IgnoreLayerCollision(int layer1, int layer2)
 		{
-			if (ignore)
-			{
-				ignored.Add((layer1, layer2));
-				ignored.Add((layer2, layer1));
-			}
-			else
-			{
-				ignored.Remove((layer1, layer2));
-				ignored.Remove((layer2, layer1));
-			}
+			ignored.Add((layer1, layer2));
+			ignored.Add((layer2, layer1));
 		}
 
-		static List<Collider> Taking()
-		{
-			List<Collider> found = new List<Collider>();
-			foreach (GameObject go in Engine.objects)
-			{
-				if (go.activeInHierarchy)
-				{
-					foreach (Collider c in go.Components<Collider>())
-					{
-						if (c.enabled)
-						{
-							found.Add(c);
-						}
-					}
-				}
-			}
-			return found;
-		}
+		static List<Collider> Taking() => new List<Collider>(Object.FindObjectsOfType<Collider>()).FindAll(c => c.enabled);
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
 			Taking().FindAll(c => (layerMask & (1 << c.gameObject.layer)) != 0 && Vector3.Distance(c.ClosestPointOnBounds(position), position) <= radius).ToArray();
@@ -147,16 +122,15 @@ namespace UnityEngine
 		/// <summary>Moves the bodies, then sends the messages of the pairs that began or stopped overlapping.</summary>
 		internal static void Step(float dt)
 		{
-			foreach (GameObject go in Engine.objects.ToArray())
+			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
 			{
-				Rigidbody body = go.GetComponent<Rigidbody>();
-				if (go.activeInHierarchy && Moves(body))
+				if (!body.isKinematic)
 				{
 					if (body.useGravity)
 					{
 						body.velocity.y -= 9.81f * dt;
 					}
-					go.transform.position += body.velocity * dt;
+					body.transform.position += body.velocity * dt;
 				}
 			}
 
