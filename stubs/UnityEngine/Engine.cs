@@ -278,7 +278,6 @@ namespace UnityEngine
 			}
 			go.destroyed = true;
 			go.components.ForEach(c => c.destroyed = true);
-			routines.RemoveAll(r => r.owner != null && r.owner.gameObject == go);
 			objects.Remove(go);
 		}
 
