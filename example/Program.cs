@@ -90,7 +90,7 @@ public static class Program
 		}
 	}
 
-	/// <summary>The loaded level, the active panels, and every active label, sprite, slider and HUD text entry.</summary>
+	/// <summary>The loaded level, the active panels, the car's place (and a chase car's), and every active label, sprite, slider and HUD text entry.</summary>
 	static void Show()
 	{
 		Console.WriteLine("level: " + Application.loadedLevelName);
@@ -99,9 +99,11 @@ public static class Program
 		if (RoadController.Instance && VehicleController.Instance)
 		{
 			Transform[] roads = RoadController.Instance._ActiveRoadsParent.transform.Cast<Transform>().ToArray();
-			Console.WriteLine("road: car at z {0:0}, pieces from z {1:0} to {2:0}, {3} cars in traffic",
-				VehicleController.Instance.transform.position.z,
-				roads.Min(t => t.position.z), roads.Max(t => t.position.z), Object.FindObjectsOfType<AIController>().Length);
+			PoliceChaseController[] chases = Object.FindObjectsOfType<PoliceChaseController>();
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "road: car at x {0:0.0} z {1:0}, pieces from z {2:0} to {3:0}, {4} cars in traffic{5}",
+				VehicleController.Instance.transform.position.x, VehicleController.Instance.transform.position.z,
+				roads.Min(t => t.position.z), roads.Max(t => t.position.z), Object.FindObjectsOfType<AIController>().Length,
+				chases.Length > 0 ? string.Format(CultureInfo.InvariantCulture, ", chase car at z {0:0}", chases[0].transform.position.z) : string.Empty));
 		}
 		foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
 		{
