@@ -99,11 +99,11 @@ public static class Program
 		if (RoadController.Instance && VehicleController.Instance)
 		{
 			Transform[] roads = RoadController.Instance._ActiveRoadsParent.transform.Cast<Transform>().ToArray();
-			PoliceChaseController[] chases = Object.FindObjectsOfType<PoliceChaseController>();
-			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "road: car at x {0:0.0} z {1:0}, pieces from z {2:0} to {3:0}, {4} cars in traffic{5}",
-				VehicleController.Instance.transform.position.x, VehicleController.Instance.transform.position.z,
-				roads.Min(t => t.position.z), roads.Max(t => t.position.z), Object.FindObjectsOfType<AIController>().Length,
-				chases.Length > 0 ? string.Format(CultureInfo.InvariantCulture, ", chase car at z {0:0}", chases[0].transform.position.z) : string.Empty));
+			Vector3 car = VehicleController.Instance.transform.position;
+			PoliceChaseController chase = Object.FindObjectsOfType<PoliceChaseController>().FirstOrDefault();
+			string chaseCar = chase ? FormattableString.Invariant($", chase car at z {chase.transform.position.z:0}") : string.Empty;
+			Console.WriteLine(FormattableString.Invariant(
+				$"road: car at x {car.x:0.0} z {car.z:0}, pieces from z {roads.Min(t => t.position.z):0} to {roads.Max(t => t.position.z):0}, {Object.FindObjectsOfType<AIController>().Length} cars in traffic{chaseCar}"));
 		}
 		foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
 		{
