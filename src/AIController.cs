@@ -162,7 +162,7 @@ public class AIController : MonoBehaviour {
 				} else {
 					if(_Ai._Direction == _Direction)
 					{
-						if(_Ai._IsCollided)
+						if(_Ai._IsCollided && (_Direction ? _Ai._Transform.position.z < _Transform.position.z : _Ai._Transform.position.z > _Transform.position.z))
 						{
 							_VelocityChange = 0.5f;
 							_RandomSpeed = 0.0f;
@@ -207,7 +207,7 @@ public class AIController : MonoBehaviour {
 		if(_Body)
 		{
 			float _BodyRotation = _Body.localRotation.eulerAngles.y;
-			_BodyOffset = (_MoveX - _LanePosition + _OffSet);
+			_BodyOffset = (_MoveX - _LanePosition - _OffSet);
 			// The body only yaws when the offset is beyond ±2, e.g. an offset of 3 gives 30
 			// degrees.
 			if(_BodyOffset > 2 || _BodyOffset < -2)

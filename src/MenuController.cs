@@ -28,8 +28,9 @@ public class MenuController : MonoBehaviour {
         // create music if it doesn't exist
         GameObject music = GameObject.FindGameObjectWithTag("Music");
         if (!music) {
-            DontDestroyOnLoad(Instantiate(_MusicPrefab));
-            _MusicPrefab.GetComponent<AudioSource>().volume = 0.05f;
+            music = Instantiate(_MusicPrefab) as GameObject;
+            DontDestroyOnLoad(music);
+            music.GetComponent<AudioSource>().volume = 0.05f;
         }
         else {
             if (music.GetComponent<AudioSource>().volume > 0f) {

@@ -80,7 +80,7 @@ public class SoundController : MonoBehaviour {
 		crashHiSpeedSource = CreateAudioSource(crashHiSpeed, false, false, Vector3.zero);
 		scrapeNoiseSource = CreateAudioSource(scrapeNoise, false, false, Vector3.zero);
 		shiftTriggerSource = CreateAudioSource(shiftTrigger, false, false, Vector3.zero);
-		shiftTriggerSource.volume = 0.0f;
+		shiftTriggerSource.volume = shiftTriggerVolume;
 	}
 
 	

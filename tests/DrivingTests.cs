@@ -20,6 +20,7 @@ public class DrivingTests
 		Assert.InRange(body.velocity.z, 39.5f, 40.2f);
 		Assert.Equal(6, Car._Gear);
 		Assert.Equal(4, Count(Log(), "PlayOneShot Shift"));
+		Assert.Equal(1, Car.GetComponentsInChildren<AudioSource>().First(s => s.clip.name == "Shift").volume);
 		Assert.Equal(0.35f * Car._SpeedPercentage, throttle.volume, 3);
 		Assert.Equal(0, coast.volume);
 

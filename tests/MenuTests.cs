@@ -24,6 +24,7 @@ public class MenuTests
 		Assert.False(Menu._HighScoresButton.activeSelf);
 		GameObject music = GameObject.FindGameObjectWithTag("Music");
 		Assert.True(music.GetComponent<AudioSource>().isPlaying);
+		Assert.Equal(0.05f, music.GetComponent<AudioSource>().volume);
 
 		Do("click PlayButton");
 		Assert.Same(music, GameObject.FindGameObjectWithTag("Music"));
