@@ -90,8 +90,7 @@ public class VehicleController : MonoBehaviour {
 
         // The score threshold is 1.2 × min speed over max speed. With the defaults that is 18 / 40
         // = 0.45, and GetScore returns 0 below it.
-        float MinSpeed = _MinSpeed * 1.2f;
-        _ScorePercentage = MinSpeed / _MaxSpeed;
+        _ScorePercentage = _MinSpeed * 1.2f / _MaxSpeed;
 
         _LoseControlTimer = 0F;
         _LoseControlChangeSteeringTimer = 0F;
@@ -288,18 +287,18 @@ public class VehicleController : MonoBehaviour {
 
                 Vector3 currAngle = _Body.localRotation.eulerAngles;
 
-                float yaw = currAngle.x;
+                float pitch = currAngle.x;
                 // The body pitches 2 degrees about x, and the sign flips when the body's resting
                 // yaw is nonzero.
                 if (_OriginalYBody == 0)
                 {
-                    yaw = Mathf.LerpAngle(yaw, -2F, 0.05F);
+                    pitch = Mathf.LerpAngle(pitch, -2F, 0.05F);
                 }
                 else
                 {
-                    yaw = Mathf.LerpAngle(yaw, 02F, 0.05F);
+                    pitch = Mathf.LerpAngle(pitch, 2F, 0.05F);
                 }
-                currAngle.x = yaw;
+                currAngle.x = pitch;
 
                 _Body.localRotation = Quaternion.Euler(currAngle);
             }
@@ -309,16 +308,16 @@ public class VehicleController : MonoBehaviour {
 
                 Vector3 currAngle = _Body.localRotation.eulerAngles;
 
-                float yaw = currAngle.x;
+                float pitch = currAngle.x;
                 if (_OriginalYBody == 0)
                 {
-                    yaw = Mathf.LerpAngle(yaw, 2F, 0.05F);
+                    pitch = Mathf.LerpAngle(pitch, 2F, 0.05F);
                 }
                 else
                 {
-                    yaw = Mathf.LerpAngle(yaw, -2F, 0.05F);
+                    pitch = Mathf.LerpAngle(pitch, -2F, 0.05F);
                 }
-                currAngle.x = yaw;
+                currAngle.x = pitch;
 
                 _Body.localRotation = Quaternion.Euler(currAngle);
             }
@@ -326,9 +325,9 @@ public class VehicleController : MonoBehaviour {
             {
                 Vector3 currAngle = _Body.localRotation.eulerAngles;
 
-                float yaw = currAngle.x;
-                yaw = Mathf.LerpAngle(yaw, 0F, 0.1F);
-                currAngle.x = yaw;
+                float pitch = currAngle.x;
+                pitch = Mathf.LerpAngle(pitch, 0F, 0.1F);
+                currAngle.x = pitch;
 
                 _Body.localRotation = Quaternion.Euler(currAngle);
             }
